@@ -145,6 +145,7 @@ namespace XSpdfCOM
 			cb.SetGrayStroke(0);
 
 			cb.Fill();
+			cb.SetGrayFill(0);
 
 			return 0; 
 		}

@@ -57,10 +57,12 @@ namespace XSpdfTests
 		}
 
 		[Fact]
-		public void DrawTextScalesByTheRatio()
+		public void DrawTextScalesByTheRatioInBlack()
 		{
 			string content = Content(new PdfReader(Write("", pdf => pdf.DrawText(100, 20, 20, "Hello"))), 1);
 
+			// The image's pattern fill is set back to black before the text is drawn.
+			Assert.Contains("\nf\n0 g\nBT\n", content);
 			Assert.Contains("/F1 4 Tf", content);
 			Assert.Contains("14 0 0 14 60 770 Tm", content);
 		}
