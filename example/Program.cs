@@ -29,7 +29,7 @@ namespace XSpdfExample
 			Console.WriteLine("CreateFile: " + pdf.CreateFile(args[0], args.Length > 2 ? args[2] : ""));
 
 			Console.WriteLine("AddPage: " + pdf.AddPage(jpg, 600, 800, 0.5f));
-			pdf.DrawText(100, 20, 20, "Hello, 안녕하세요");
+			pdf.DrawText(100, 20, 80, "Hello, 안녕하세요");
 			pdf.DrawTextByRect(20, 200, 500, 60, "Fit in box");
 
 			Console.WriteLine("AddPage: " + pdf.AddPage(jpg, 800, 600, 0.7f));

@@ -203,6 +203,8 @@ namespace XSpdfCOM
 			nTestWidth = cb.GetEffectiveStringWidth(szText, false);		
 
 			cb.ShowText(szText);
+			// Set back, so that text drawn later on the page has no extra spacing.
+			cb.SetCharacterSpacing(0);
 
 			cb.EndText();
 			return;
@@ -237,9 +239,9 @@ namespace XSpdfCOM
 	
 			cb.SetTextMatrix (14f, 0, 0, 14f, newX, newY);
 
-			// Font size grows one step at a time until the string is wider than the box; if it
-			// never is, the last size tried is kept.
-			for(int curSize = 1; curSize < 10000; curSize++ )
+			// Font size grows one step at a time until the string is wider than the box; the step
+			// before it is kept, or the last step when none is wider.
+			for(int curSize = 1; curSize <= 10000; curSize++ )
 			{
 				fTextSize = 0.08f * curSize * nRate;
 				cb.SetFontAndSize(bf, fTextSize );
@@ -247,13 +249,13 @@ namespace XSpdfCOM
 
 				// 비율을 적용하여 찾아낸 글자의 사이즈가 Table의 Column의 사이즈보다 
 				// 클 경우, 다시 글자의 사이즈를 줄인다.
-				if(fTextWidth > maxWidth)
+				if(fTextWidth > maxWidth || curSize == 10000)
 				{
 					// 폰트 사이즈 줄이는 비율(default : 14)
 					float fFontSize = 14;
 					// Dividing by 14 makes up for the 14x text matrix scaling, so the width drawn
-					// is about the width that was measured.
-					fTextSize = 0.08f * curSize * nRate / fFontSize;
+					// is about the width that was measured. The first step stays even when too wide.
+					fTextSize = 0.08f * System.Math.Max(curSize - 1, 1) * nRate / fFontSize;
 					cb.SetFontAndSize(bf, fTextSize );
 					break;
 				}

@@ -65,20 +65,26 @@ namespace XSpdfTests
 			Assert.Contains("\nf\n0 g\nBT\n", content);
 			Assert.Contains("/F1 4 Tf", content);
 			Assert.Contains("14 0 0 14 60 770 Tm", content);
+			// Its character spacing is set back, so it does not widen later text on the page.
+			Assert.Contains("0.3 Tc", content);
+			Assert.EndsWith("Tj\n0 Tc\nET\n", content);
 		}
 
 		[Fact]
 		public void DrawTextByRectFitsTheBoxWidth()
 		{
-			string content = Content(new PdfReader(Write("", pdf => pdf.DrawTextByRect(20, 200, 500, 60, "Fit in box"))), 1);
-
-			// The text matrix scales the font size by 14; the size is the first step whose width
-			// crosses 500 * 0.5, written rounded to two decimals.
+			// The text matrix scales the font size by 14; the size is the last 0.08 * 0.5 step whose
+			// width fits in 500 * 0.5, written rounded to two decimals. A lone "1" fits up to the
+			// last step, about 400.
 			BaseFont bf = BaseFont.CreateFont("ARIALUNI.ttf", BaseFont.IDENTITY_H, true);
-			MatchCollection sizes = Regex.Matches(content, @"/F1 ([\d.]+) Tf");
-			float size = float.Parse(sizes[sizes.Count - 1].Groups[1].Value, CultureInfo.InvariantCulture);
-			Assert.InRange(14 * bf.GetWidthPoint("Fit in box", size), 250.001f, 251f);
-			Assert.Contains("14 0 0 14 60 670 Tm", content);
+			foreach(string text in new[] { "Fit in box", "1" })
+			{
+				string content = Content(new PdfReader(Write("", pdf => pdf.DrawTextByRect(20, 200, 500, 60, text))), 1);
+				MatchCollection sizes = Regex.Matches(content, @"/F1 ([\d.]+) Tf");
+				float size = 14 * float.Parse(sizes[sizes.Count - 1].Groups[1].Value, CultureInfo.InvariantCulture);
+				Assert.InRange(bf.GetWidthPoint(text, size), 235f, 250f);
+				Assert.Contains("14 0 0 14 60 670 Tm", content);
+			}
 
 			Assert.Equal(Content(new PdfReader(Write("", pdf => { })), 1),
 				Content(new PdfReader(Write("", pdf => pdf.DrawTextByRect(20, 200, 500, 60, ""))), 1));
