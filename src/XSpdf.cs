@@ -198,10 +198,6 @@ namespace XSpdfCOM
 			float fGapSpacing = (float)0.3;
 			cb.SetCharacterSpacing(fGapSpacing);
 
-			// Both widths are computed but not used.
-			float nTestWidth = cb.GetEffectiveStringWidth(szText, true);
-			nTestWidth = cb.GetEffectiveStringWidth(szText, false);		
-
 			cb.ShowText(szText);
 			// Set back, so that text drawn later on the page has no extra spacing.
 			cb.SetCharacterSpacing(0);
