@@ -68,9 +68,9 @@ namespace XSpdfCOM
 			// 패스워드가 있으면 암호화를 한다.
 			if(Password.Length > 0)
 			{
-				int SET;
-				SET = 3900;
-				writer.SetEncryption(true, Password, Password ,SET);
+				writer.SetEncryption(true, Password, Password, PdfWriter.AllowPrinting | PdfWriter.AllowModifyContents
+					| PdfWriter.AllowCopy | PdfWriter.AllowModifyAnnotations | PdfWriter.AllowFillIn
+					| PdfWriter.AllowScreenReaders | PdfWriter.AllowAssembly);
 			}
 				
 			document.Open();
