@@ -195,7 +195,7 @@ namespace XSpdfCOM
 					14f, fLeftOffset + (x * nRate), (pagesize.Height - (y * nRate)));
 
 			// width값으로만 똑같은 크기로 만들어 준다.
-			float fGapSpacing = (float)0.3;
+			float fGapSpacing = 0.3f;
 			cb.SetCharacterSpacing(fGapSpacing);
 
 			cb.ShowText(szText);
@@ -226,7 +226,7 @@ namespace XSpdfCOM
 			
 			// X,Y를 기준으로 하되 가로는 width, 세로는 height로 해서 문자를 위치시키고 문자의 Px로 계산되는
 			// 크기를 reset한다.
-			float maxWidth = ((width) * nRate);
+			float maxWidth = width * nRate;
 			float newX = fLeftOffset + x * nRate;
 			// Text baseline sits at the bottom of the box, since y + height is flipped from the
 			// page top.
