@@ -248,10 +248,10 @@ namespace XSpdfCOM
 				if(fTextWidth > maxWidth || curSize == 10000)
 				{
 					// 폰트 사이즈 줄이는 비율(default : 14)
-					float fFontSize = 14;
+					float fShrinkRatio = 14;
 					// Dividing by 14 makes up for the 14x text matrix scaling, so the width drawn
 					// is about the width that was measured. The first step stays even when too wide.
-					fTextSize = 0.08f * System.Math.Max(curSize - 1, 1) * nRate / fFontSize;
+					fTextSize = 0.08f * System.Math.Max(curSize - 1, 1) * nRate / fShrinkRatio;
 					cb.SetFontAndSize(bf, fTextSize );
 					break;
 				}
