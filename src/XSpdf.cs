@@ -55,10 +55,9 @@ namespace XSpdfCOM
 		//------------------------------------------------------
 		public int CreateFile(string CharFileName, string Password)
 		{
-			// step 1: create object
+			// create object
 			document = new Document();
 
-			// step 2:
 			// we create a instance
 			writer = PdfWriter.GetInstance(document, new System.IO.FileStream(CharFileName, System.IO.FileMode.Create));
 
@@ -89,7 +88,7 @@ namespace XSpdfCOM
 		//------------------------------------------------------
 		public int AddPage(string CharJpgFile, int iPageWidth, int iPageHeight, float fRatio)
 		{
-			// step 3: we grab the ContentByte and do some stuff with it
+			// we grab the ContentByte and do some stuff with it
 			PdfContentByte cb = writer.DirectContent;
 
 			Image img = iTextSharp.text.Image.GetInstance(CharJpgFile);
@@ -111,7 +110,6 @@ namespace XSpdfCOM
 		
 			document.NewPage();
 
-			// step 7: we add the picture to the page and close the document
 			// add the image
 
 			// PDF 의 문자 기본 위치는 좌측 상단이 [0,0] 이고 우측 하단이 [width, height]인데 비하여 Xml docu. 는 반대임으로 변환해 준다.
@@ -159,7 +157,7 @@ namespace XSpdfCOM
 		//------------------------------------------------------
 		public void CloseFile()
 		{
-			//step 5: we close the document
+			// we close the document
 			document.Close();
 		}
 
